@@ -31,7 +31,10 @@ namespace SharpGamer.Silverlight.Kongregate
         /// </summary>
         public void SubmitArray(Dictionary<string, int> statArray)
         {
-
+            foreach (KeyValuePair<string, int> stat in statArray)
+            {
+                Submit(stat.Key, stat.Value);
+            }
         }
     }
 }

@@ -28,6 +28,25 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// What the action prints to standard output.
+        /// </summary>
+        internal static string Printed(Action action)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
         string Show()
         {
             return host.Execute("show");
@@ -304,18 +323,8 @@ namespace Tests
         [Fact]
         public void CreditsLinksOpenNewWindows()
         {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                Do("click creditsimg", "click harryTextBlock", "click wubductedButton");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Equal("navigate http://www.kongregate.com/accounts/ExamplePlayer _blank\nnavigate http://musician.example/ _blank\n", output.ToString());
+            string output = Printed(delegate { Do("click creditsimg", "click harryTextBlock", "click wubductedButton"); });
+            Assert.Equal("navigate http://www.kongregate.com/accounts/ExamplePlayer _blank\nnavigate http://musician.example/ _blank\n", output);
             Do("click backimg");
             Assert.Contains("SplashPage", Show());
         }
@@ -323,19 +332,9 @@ namespace Tests
         [Fact]
         public void UnhandledErrorIsReportedToThePage()
         {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                Deployment.Current.Dispatcher.BeginInvoke(delegate { throw new InvalidOperationException("boom"); });
-                Do("run 50");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.StartsWith("Uncaught Error: Unhandled Error in Silverlight 2 Application boom", output.ToString());
+            Deployment.Current.Dispatcher.BeginInvoke(delegate { throw new InvalidOperationException("boom"); });
+            string output = Printed(delegate { Do("run 50"); });
+            Assert.StartsWith("Uncaught Error: Unhandled Error in Silverlight 2 Application boom", output);
             Assert.Contains("SplashPage", Show());
         }
     }

@@ -21,18 +21,7 @@ namespace Tests
 
         static string Example(params string[] args)
         {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                Assert.Equal(0, SharpGamer.Silverlight.Kongregate.Example.Program.Main(args));
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString();
+            return GameTests.Printed(delegate { Assert.Equal(0, SharpGamer.Silverlight.Kongregate.Example.Program.Main(args)); });
         }
 
         static object Submitted(string stat)

@@ -83,23 +83,35 @@ namespace Tests
         }
 
         /// <summary>
-        /// Moves every rock to the left edge, heading up, away from the ships and their shots.
+        /// Moves every rock to a column right of the ships, heading up, away from the ships, their
+        /// drift to the left and their shots.
         /// </summary>
         void ParkRocks()
         {
             foreach (Asteroid rock in Rocks())
             {
                 rock.Angle = 0;
-                rock.X = 0;
+                rock.X = 500;
             }
         }
 
         /// <summary>
-        /// Puts the ship at mid height and a rock just ahead of its gun, heading the same way, and fires one shot at it.
+        /// Starts a game from the splash page and parks its first rocks.
+        /// </summary>
+        void Start(string startButton)
+        {
+            Do("click " + startButton, "run 0");
+            ParkRocks();
+        }
+
+        /// <summary>
+        /// Puts the ship at a fixed spot left of player 1's and a rock just ahead of its gun, heading
+        /// the same way, and fires one shot at it.
         /// </summary>
         Asteroid ShootRock(SpaceShip ship, string fireKey)
         {
             ParkRocks();
+            ship.X = 200;
             ship.Y = 283;
             Asteroid rock = Rocks()[0];
             rock.Angle = 0;
@@ -148,6 +160,7 @@ namespace Tests
             Assert.Contains("\"Score: 0\"", screen);
             Assert.Contains("SpaceShip 379,283 42x34", screen);
             Assert.Equal(4, Rocks().Count);
+            Rocks()[0].Angle = 90;
             double x = Rocks()[0].X;
             Do("run 100");
             Assert.NotEqual(x, Rocks()[0].X);
@@ -156,8 +169,7 @@ namespace Tests
         [Fact]
         public void ShipThrustsDriftsToAStopTurnsAndWraps()
         {
-            Do("click startgame1img", "run 0");
-            ParkRocks();
+            Start("startgame1img");
             Do("down Up", "run 500");
             SpaceShip ship = Ship("ship");
             Assert.True(ship.Y < 200);
@@ -185,8 +197,7 @@ namespace Tests
         [Fact]
         public void FiresOnlyAfterThreeSecondsAndAtMostEvery200Ms()
         {
-            Do("click startgame1img", "run 0");
-            ParkRocks();
+            Start("startgame1img");
             Do("down Shift", "run 1500");
             Assert.Equal(0, Field(Game(), "p1shotsfired"));
             Do("run 2500", "up Shift");
@@ -200,7 +211,8 @@ namespace Tests
         [Fact]
         public void ShotRockScoresAndGrows()
         {
-            Do("click startgame1img", "run 3100");
+            Start("startgame1img");
+            Do("run 3100");
             Asteroid rock = ShootRock(Ship("ship"), "Shift");
             Assert.Equal("Score: " + 25 * rock.Size, Text("txtScore"));
             Assert.DoesNotContain(rock, Rocks());
@@ -210,10 +222,10 @@ namespace Tests
         [Fact]
         public void CrashShowsExplosionAndEnterRespawns()
         {
-            Do("click startgame1img", "key Enter");
+            Start("startgame1img");
+            Do("key Enter");
             Assert.Equal("Lives: 3", Text("txtLives"));
             Do("run 3100");
-            ParkRocks();
             Crash(Ship("ship"));
             Do("run 100");
             Assert.Null(Field(Game(), "ship"));
@@ -230,7 +242,8 @@ namespace Tests
         [Fact]
         public void GameOverShowsBreakdownAndRRestarts()
         {
-            Do("click startgame1img", "run 3100");
+            Start("startgame1img");
+            Do("run 3100");
             Asteroid rock = ShootRock(Ship("ship"), "L");
             SetField(Game(), "_lives", 0);
             Crash(Ship("ship"));
@@ -248,6 +261,7 @@ namespace Tests
         public void PauseStopsEverythingUntilPAgain()
         {
             Do("click startgame1img", "run 100", "key P");
+            Rocks()[0].Angle = 90;
             Assert.Contains("\"PAUSED\"", Show());
             double x = Rocks()[0].X;
             Do("run 300");
@@ -260,7 +274,7 @@ namespace Tests
         [Fact]
         public void TwoPlayersHaveTheirOwnKeysRespawnAndBreakdown()
         {
-            Do("click startgame2img");
+            Start("startgame2img");
             Assert.Equal("Lives: 5", Text("txtLives"));
             SpaceShip ship = Ship("ship");
             SpaceShip ship2 = Ship("ship2");
@@ -291,7 +305,8 @@ namespace Tests
         [Fact]
         public void ExtraLifeAt10000Points()
         {
-            Do("click startgame1img", "run 3100");
+            Start("startgame1img");
+            Do("run 3100");
             SetField(Game(), "_score", 9990);
             ShootRock(Ship("ship"), "Back");
             Assert.Equal("Lives: 4", Text("txtLives"));

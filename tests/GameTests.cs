@@ -83,11 +83,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// Moves every rock to a column right of the ships, heading up, away from the ships, their
-        /// drift to the left and their shots.
+        /// Starts a game from the splash page and parks its rocks in a column right of the ships,
+        /// heading up, away from the ships, their drift to the left and their shots.
         /// </summary>
-        void ParkRocks()
+        void Start(string startButton)
         {
+            Do("click " + startButton, "run 0");
             foreach (Asteroid rock in Rocks())
             {
                 rock.Angle = 0;
@@ -96,21 +97,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts a game from the splash page and parks its first rocks.
-        /// </summary>
-        void Start(string startButton)
-        {
-            Do("click " + startButton, "run 0");
-            ParkRocks();
-        }
-
-        /// <summary>
-        /// Puts the ship at a fixed spot left of player 1's and a rock just ahead of its gun, heading
-        /// the same way, and fires one shot at it.
+        /// Puts the ship at a fixed spot, clear of the parked rocks and left of player 1's, and a rock
+        /// just ahead of its gun, heading the same way, and fires one shot at it.
         /// </summary>
         Asteroid ShootRock(SpaceShip ship, string fireKey)
         {
-            ParkRocks();
             ship.X = 200;
             ship.Y = 283;
             Asteroid rock = Rocks()[0];
@@ -296,7 +287,6 @@ namespace Tests
             Crash(ship);
             Do("run 3100");
             Assert.DoesNotContain("Game Over", Show());
-            ParkRocks();
             Crash(Ship("ship2"));
             Do("run 100");
             Assert.Equal("Player 2\nScore: " + 25 * rock.Size + "\nShots Fired: 1\nShots Hit: 1\nAccuracy: 100%", Text("p2breakdownTextBlock"));

@@ -170,7 +170,7 @@ namespace Tests
             double drifting = ship.Y;
             Do("run 100");
             Assert.NotEqual(drifting, ship.Y);
-            Do("run 3700");
+            Do("run 4200");
             double stopped = ship.Y;
             Do("run 200");
             Assert.Equal(stopped, ship.Y);

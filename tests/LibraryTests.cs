@@ -32,7 +32,7 @@ namespace Tests
         [Fact]
         public void LoadsAndRaisesLoadCompleted()
         {
-            Assert.StartsWith("Loaded: True, Connected: True\n", Example());
+            Assert.StartsWith("Loaded: True, Connected: False\n", Example());
             Assert.True(KongregateAPI.Instance.Loaded);
         }
 

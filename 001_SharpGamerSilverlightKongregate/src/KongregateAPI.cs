@@ -65,8 +65,8 @@ namespace SharpGamer.Silverlight.Kongregate
         /// </summary>
         void loader_KongregateLoaded(object sender, EventArgs e)
         {
-            // The flag is set before the services are built, so Loaded and Connected can report
-            // true while Stats and User still throw.
+            // The flag is set before the services are built, so Loaded can report true while Stats
+            // and User still throw.
             _loaded = true;
             ScriptObject kongAPIObject = HtmlPage.Window.GetProperty("kongregateAPI") as ScriptObject;
             // getAPI returns the object whose "services" and "stats" properties back the two
@@ -131,9 +131,8 @@ namespace SharpGamer.Silverlight.Kongregate
         {
             get
             {
-                // This returns the same flag as Loaded and does not query the player's connection
-                // state.
-                return _loaded;
+                // A guest is not connected, though the API is loaded and its services work.
+                return _loaded && !(bool)(kongAPI.GetProperty("services") as ScriptObject).Invoke("isGuest");
             }
         }
         /// <summary>

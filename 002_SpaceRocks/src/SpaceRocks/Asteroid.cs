@@ -27,7 +27,7 @@ namespace SpaceRocks {
     /// <summary>
     /// Used for generating random rocks
     /// </summary>
-    private Random rand = new Random();
+    private static Random rand = new Random();
     /// <summary>
     /// Which way they're heading
     /// </summary>
@@ -127,6 +127,10 @@ namespace SpaceRocks {
       path.StrokeThickness = 1;
 
       Children.Add(path);
+      // The sound sits in the rock, so it is in the visual tree while the rock is.
+      _sound.Source = new Uri("/media/explosion1.wma", UriKind.Relative);
+      _sound.AutoPlay = false;
+      Children.Add(_sound);
       // Add it to the parent canvas.
       _canvas.Children.Add(this);
     }

@@ -82,10 +82,11 @@ namespace SpaceRocks
         {
             if (e.Key == Key.R)
             {
-                // Before the page is rebuilt, the key handler and the loop handler are detached so
-                // this page stops reacting once App.ShowGame replaces it.
+                // Before the page is rebuilt, the key handler and the loop handler are detached and
+                // the loop stopped, so this page stops reacting once App.ShowGame replaces it.
                 App.myApp.root.KeyDown -= new KeyEventHandler(Page_KeyDown);
                 _mainLoop.Tick -= new EventHandler(mainLoop_Tick);
+                _mainLoop.Stop();
                 gameSurface.Children.Clear();
                 App.ShowGame(is2player, this);
             }
@@ -128,9 +129,11 @@ namespace SpaceRocks
             {
                 _mainLoop.Start();
                 txtPause.Visibility = Visibility.Collapsed;
+                // The turn step is measured from here, not from before the pause.
+                lastUpdate = DateTime.Now;
             }
-            // The respawn protection timer is paused and resumed together with the main loop, so
-            // protection time is not used up while paused. Only player 1's timer is toggled here.
+            // The respawn protection timers are paused and resumed together with the main loop, so
+            // protection time is not used up while paused.
             if (invincible1p == true)
             {
                 if (invincibilityMode.IsEnabled)
@@ -140,6 +143,17 @@ namespace SpaceRocks
                 else
                 {
                     invincibilityMode.Start();
+                }
+            }
+            if (invincible2p == true)
+            {
+                if (invincibilityMode2.IsEnabled)
+                {
+                    invincibilityMode2.Stop();
+                }
+                else
+                {
+                    invincibilityMode2.Start();
                 }
             }
         }
@@ -871,10 +885,11 @@ namespace SpaceRocks
 
         private void backTextBox_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // Detaches the input and loop handlers before leaving for the splash page, so this
-            // page receives no more keys or ticks.
+            // Detaches the input and loop handlers and stops the loop before leaving for the splash
+            // page, so this page receives no more keys or ticks.
             App.myApp.root.KeyDown -= new KeyEventHandler(Page_KeyDown);
             _mainLoop.Tick -= new EventHandler(mainLoop_Tick);
+            _mainLoop.Stop();
             gameSurface.Children.Clear();
             App.ShowSplashPage(this, false);
         }

@@ -100,10 +100,9 @@ namespace SpaceRocks
                 return;
 
             TimeSpan milliSeconds = DateTime.Now - _lastThrust;
-            // TimeSpan.Milliseconds is only the 0-999 millisecond part, not the total, so the
-            // deduction varies within each second. At 500 ms: 0.015 * 1.0 = 0.015 off the speed
-            // per call.
-            _speed -= DECELERATION_BASE_RATE * (milliSeconds.Milliseconds * 0.002);
+            // The deduction grows with the time since the thrust. At 500 ms: 0.015 * 1.0 = 0.015
+            // off the speed per call.
+            _speed -= DECELERATION_BASE_RATE * (milliSeconds.TotalMilliseconds * 0.002);
 
             double angle = (Math.PI * _thrustAngle / 180.0);
             // Speed can go slightly negative on the last step, nudging the ship backward once

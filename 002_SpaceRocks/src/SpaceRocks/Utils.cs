@@ -13,6 +13,11 @@ namespace SpaceRocks
     public static class Utils
     {
         /// <summary>
+        /// One generator for all calls: new ones made within one clock tick share a seed.
+        /// </summary>
+        static Random _random = new Random();
+
+        /// <summary>
         /// Creates a random x - value for the "starting" point of a displayed element
         /// 
         /// We cannot use NextDouble to produce floating point values here because
@@ -26,9 +31,7 @@ namespace SpaceRocks
         /// </summary>
         public static int GetRandomXCoord(Canvas canvas, FrameworkElement control1)
         {
-            // A new Random per call is seeded from the clock, so calls in quick succession can
-            // return the same value.
-            Random rnd = new Random();
+            Random rnd = _random;
 
             double lower, upper;
             // Picks the left or right quarter of the canvas with equal odds, keeping rocks away
@@ -69,7 +72,7 @@ namespace SpaceRocks
 
         public static int GetRandomYCoord(double maxHeight, FrameworkElement control1, double pctFromBorder)
         {
-            Random rnd = new Random();
+            Random rnd = _random;
 
             double lower, upper;
             if ((rnd.Next(0, 2) % 2) == 0)

@@ -201,19 +201,17 @@ namespace SpaceRocks
             p1shotsfired++;
             Bullet newBullet = new Bullet();
            newBullet.Stroke = new SolidColorBrush(Colors.White);
-            double radians = Utils.DegreesToRadian(ship.RotationAngle);
             // The offsets 21 and 17 place the bullet relative to the ship's top-left canvas
             // position.
-            newBullet.SetValue(Canvas.LeftProperty, Convert.ToDouble(ship.GetValue(Canvas.LeftProperty)) + 21);
-            newBullet.SetValue(Canvas.TopProperty, Convert.ToDouble(ship.GetValue(Canvas.TopProperty)) + 17);
+            newBullet.X = ship.X + 21;
+            newBullet.Y = ship.Y + 17;
             newBullet.SetValue(Canvas.ZIndexProperty, 1);
             // The angle is normalised into one turn with decimal arithmetic. Example: 370 / 360 =
             // 1.0277..., the remainder of 1 is 0.0277..., and times 360 that is 10. A negative
             // angle such as -30 stays -30, because the decimal remainder keeps the sign.
-            decimal num1 = Decimal.Divide((decimal)ship.RotationAngle, 360);
-            decimal num2 = num1 % Convert.ToDecimal(1.0);
-            double dAngle = Convert.ToDouble(360*num2);
-            newBullet.Angle = dAngle;
+            decimal turns = Decimal.Divide((decimal)ship.RotationAngle, 360);
+            decimal partTurn = turns % 1;
+            newBullet.Angle = Convert.ToDouble(360*partTurn);
             _shipBullets.Add(newBullet);
             gameSurface.Children.Add(newBullet);
             shipLastFired = DateTime.Now;
@@ -232,18 +230,16 @@ namespace SpaceRocks
             p2shotsfired++;
             Bullet newBullet = new Bullet();
             newBullet.Stroke = new SolidColorBrush(Colors.White);
-            double radians = Utils.DegreesToRadian(ship2.RotationAngle);
-            newBullet.SetValue(Canvas.LeftProperty, Convert.ToDouble(ship2.GetValue(Canvas.LeftProperty)) + 21);
-            newBullet.SetValue(Canvas.TopProperty, Convert.ToDouble(ship2.GetValue(Canvas.TopProperty)) + 17);
+            newBullet.X = ship2.X + 21;
+            newBullet.Y = ship2.Y + 17;
             newBullet.SetValue(Canvas.ZIndexProperty, 1);
 
             // Same normalisation as for player 1, so bullet headings stay within one turn even
             // after many rotations.
-            decimal num1 = Decimal.Divide((decimal)ship2.RotationAngle, 360);
-           decimal num2 = num1 % Convert.ToDecimal(1.0);
-           double dAngle = Convert.ToDouble(360 * num2);
+            decimal turns = Decimal.Divide((decimal)ship2.RotationAngle, 360);
+           decimal partTurn = turns % 1;
 
-            newBullet.Angle = dAngle; 
+            newBullet.Angle = Convert.ToDouble(360 * partTurn); 
             _shipBullets2.Add(newBullet);
             gameSurface.Children.Add(newBullet);
             shipLastFired2 = DateTime.Now;
@@ -451,16 +447,15 @@ namespace SpaceRocks
                 return;
             }
 
-            SolidColorBrush backgroundBrush = new SolidColorBrush();
-            backgroundBrush.Color = Colors.Yellow;
-            ship2.ShipShell.Stroke = backgroundBrush;
-            SolidColorBrush backgroundBrush2 = new SolidColorBrush();
-            backgroundBrush2.Opacity = invincible2p ? .2 : 0;
-            backgroundBrush2.Color = Colors.Red;
-            ship2.ShipShell.Fill = backgroundBrush2;
+            SolidColorBrush strokeBrush = new SolidColorBrush();
+            strokeBrush.Color = Colors.Yellow;
+            ship2.ShipShell.Stroke = strokeBrush;
+            SolidColorBrush fillBrush = new SolidColorBrush();
+            fillBrush.Opacity = invincible2p ? .2 : 0;
+            fillBrush.Color = Colors.Red;
+            ship2.ShipShell.Fill = fillBrush;
 
-            DateTime now = DateTime.Now;
-            TimeSpan span = now - lastUpdate;
+            TimeSpan span = DateTime.Now - lastUpdate;
 
             if (KeyState.GetKeyState(Key.W))
             {
@@ -512,16 +507,15 @@ namespace SpaceRocks
                 return;
             }
             
-            SolidColorBrush backgroundBrush = new SolidColorBrush();
-            backgroundBrush.Color = Colors.Cyan;
-            ship.ShipShell.Stroke = backgroundBrush;
-            SolidColorBrush backgroundBrush2 = new SolidColorBrush();
-            backgroundBrush2.Opacity = invincible1p ? .2 : 0;
-            backgroundBrush2.Color = Colors.Red;
-            ship.ShipShell.Fill = backgroundBrush2;
+            SolidColorBrush strokeBrush = new SolidColorBrush();
+            strokeBrush.Color = Colors.Cyan;
+            ship.ShipShell.Stroke = strokeBrush;
+            SolidColorBrush fillBrush = new SolidColorBrush();
+            fillBrush.Opacity = invincible1p ? .2 : 0;
+            fillBrush.Color = Colors.Red;
+            ship.ShipShell.Fill = fillBrush;
 
-            DateTime now = DateTime.Now;
-            TimeSpan span = now - lastUpdate;
+            TimeSpan span = DateTime.Now - lastUpdate;
 
             if (KeyState.GetKeyState(Key.Up)) 
             { 
@@ -665,7 +659,6 @@ namespace SpaceRocks
 
         void GameOver() 
         {
-            DateTime now = DateTime.Now;
             _gameOver = true; 
             _mainLoop.Stop();
             DestroyObjects(_asteroids);
@@ -675,13 +668,13 @@ namespace SpaceRocks
             txtMsg.Visibility = Visibility.Visible;
             // With no shots fired this divides 0 by 0 as doubles and gives NaN. The next line
             // replaces that with 0 before rounding, so the order of these two lines matters.
-            double dAccuracy = ((double)p1shotshit / (double)p1shotsfired) * 100;
+            double dAccuracy = ((double)p1shotshit / p1shotsfired) * 100;
             int accuracy = p1shotsfired == 0 ? 0 : (int)Math.Round(dAccuracy);
             p1breakdownTextBlock.Text = "Player 1" + "\nScore: " + p1score + "\nShots Fired: " + p1shotsfired + "\nShots Hit: " + p1shotshit  +"\nAccuracy: " + accuracy + "%";
             p1breakdownTextBlock.Visibility = Visibility.Visible;
             if (is2player)
             {
-                double dAccuracy2 = ((double)p2shotshit / (double)p2shotsfired) * 100;
+                double dAccuracy2 = ((double)p2shotshit / p2shotsfired) * 100;
                 int accuracy2 = p2shotsfired == 0 ? 0 : (int)Math.Round(dAccuracy2);
                 p2breakdownTextBlock.Text = "Player 2" + "\nScore: " + p2score + "\nShots Fired: " + p2shotsfired + "\nShots Hit: " + p2shotshit + "\nAccuracy: " + accuracy2 + "%";
                 p2breakdownTextBlock.Visibility = Visibility.Visible;

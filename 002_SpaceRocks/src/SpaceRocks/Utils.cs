@@ -29,28 +29,26 @@ namespace SpaceRocks
         /// 
         /// This could also have been kept as an instance function of a class as well
         /// </summary>
-        public static int GetRandomXCoord(Canvas canvas, FrameworkElement control1)
+        public static int GetRandomXCoord(Canvas canvas, FrameworkElement control)
         {
-            Random rnd = _random;
-
             double lower, upper;
             // Picks the left or right quarter of the canvas with equal odds, keeping rocks away
             // from the centre.
-            if ((rnd.Next(0, 2) % 2) == 0)
+            if ((_random.Next(0, 2) % 2) == 0)
             {
-                lower = control1.Width;
+                lower = control.Width;
                 upper = canvas.Width * .25;
             }
             else
             {
                 lower = canvas.Width * .75;
-                upper = canvas.Width - control1.Width;
+                upper = canvas.Width - control.Width;
             }
 
             // Random.Next excludes its upper bound and throws if lower exceeds upper, so the
-            // canvas must be wide enough that control1.Width - 1 stays below a quarter of its
+            // canvas must be wide enough that control.Width - 1 stays below a quarter of its
             // width. For width 800 and a 50-wide control: left band 49-199, right band 599-749.
-            return rnd.Next((int)(lower - 1), (int)upper);
+            return _random.Next((int)(lower - 1), (int)upper);
         }
 
         public static DependencyObject GetAncestorByType(DependencyObject element, System.Type type)
@@ -70,19 +68,17 @@ namespace SpaceRocks
             return GetAncestorByType(VisualTreeHelper.GetParent(element), type);
         }
 
-        public static int GetRandomYCoord(double maxHeight, FrameworkElement control1, double pctFromBorder)
+        public static int GetRandomYCoord(double maxHeight, FrameworkElement control, double pctFromBorder)
         {
-            Random rnd = _random;
-
             double lower, upper;
-            if ((rnd.Next(0, 2) % 2) == 0)
+            if ((_random.Next(0, 2) % 2) == 0)
             {
-                lower = control1.Height;
+                lower = control.Height;
                 upper = maxHeight * pctFromBorder;
             }
             else
             {
-                lower = maxHeight - control1.Height;
+                lower = maxHeight - control.Height;
                 upper = maxHeight * (1 - pctFromBorder);
             }
 
@@ -91,11 +87,11 @@ namespace SpaceRocks
             if (lower < upper)
             {
                 // For height 600, a 40-high control and 0.2: top band 39-119, bottom band 480-559.
-                return rnd.Next((int)lower - 1, (int)upper);
+                return _random.Next((int)lower - 1, (int)upper);
             }
             else
             {
-                return rnd.Next((int)upper - 1, (int)lower);
+                return _random.Next((int)upper - 1, (int)lower);
             }
         }
 
@@ -112,55 +108,55 @@ namespace SpaceRocks
             double dy1 = py2 - py1;
 
             // Working value in radians until the conversion below.
-            double xp = 0.0;
+            double angle = 0.0;
 
             // Determine the quadrant
             if (dx1 == 0)
             {
                 if (dy1 == 0)
                 {
-                    xp = 0;
+                    angle = 0;
                 }
                 else if (dy1 > 0)
                 {
-                    xp = 90.0 * Math.PI / 180;
+                    angle = 90.0 * Math.PI / 180;
                 }
                 else
                 {
-                    xp = 270.0 * Math.PI / 180;
+                    angle = 270.0 * Math.PI / 180;
                 }
             }
             else if (dy1 == 0)
             {
                 if (dx1 > 0)
                 {
-                    xp = 0;
+                    angle = 0;
                 }
                 else
                 {
-                    xp = 180.0 * Math.PI / 180;
+                    angle = 180.0 * Math.PI / 180;
                 }
             }
             else if (dx1 < 0)
             {
                 // Atan only covers -90 to 90 degrees, so left-hand points are shifted by 180
                 // degrees and upper-right points by 360 to land in 0-360.
-                xp = Math.Atan(dy1 / dx1) + 180.0 * Math.PI / 180;
+                angle = Math.Atan(dy1 / dx1) + 180.0 * Math.PI / 180;
             }
             else if (dy1 < 0)
             {
-                xp = Math.Atan(dy1 / dx1) + 360.0 * Math.PI / 180;
+                angle = Math.Atan(dy1 / dx1) + 360.0 * Math.PI / 180;
             }
             else
             {
-                xp = Math.Atan(dy1 / dx1);
+                angle = Math.Atan(dy1 / dx1);
             }
 
             // return the angle in degrees
-            xp = xp * 180 / Math.PI;
+            angle = angle * 180 / Math.PI;
 
             // return with 90 in degrees...
-            return xp + 90;
+            return angle + 90;
         }
 
         /// <summary>

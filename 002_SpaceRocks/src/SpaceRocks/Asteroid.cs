@@ -145,7 +145,7 @@ namespace SpaceRocks {
       // At each point out from the origin, from 0 to 360 degrees
       for (int i = 0; i < 360; i += 20) {
         // Make a vertex point at a random distance guided by the size of the circle.
-        float currentAngle = (float)i;
+        float currentAngle = i;
         // Next(70, 99) excludes 99, so each vertex sits at 70 to 98 percent of the radius. The
         // loop makes 18 vertices, at 0 to 340 degrees in 20 degree steps.
         Point point = CreatePointFromAngle(currentAngle, radius * (rand.Next(70, 99) * .01));

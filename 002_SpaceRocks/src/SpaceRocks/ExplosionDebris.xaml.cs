@@ -14,7 +14,6 @@ namespace SpaceRocks
 		public ExplosionDebris(Canvas parent) {
 			InitializeComponent();
 			_canvas = parent;
-			_sound = new MediaElement();
 			_sound.Source = new Uri("/media/explosion1.wma", UriKind.Relative);
 			_sound.AutoPlay = false;
 			_canvas.Children.Add(_sound);

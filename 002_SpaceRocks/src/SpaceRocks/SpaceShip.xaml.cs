@@ -99,10 +99,10 @@ namespace SpaceRocks
             if (_speed <= 0)
                 return;
 
-            TimeSpan milliSeconds = DateTime.Now - _lastThrust;
+            TimeSpan sinceThrust = DateTime.Now - _lastThrust;
             // The deduction grows with the time since the thrust. At 500 ms: 0.015 * 1.0 = 0.015
             // off the speed per call.
-            _speed -= DECELERATION_BASE_RATE * (milliSeconds.TotalMilliseconds * 0.002);
+            _speed -= DECELERATION_BASE_RATE * (sinceThrust.TotalMilliseconds * 0.002);
 
             double angle = (Math.PI * _thrustAngle / 180.0);
             // Speed can go slightly negative on the last step, nudging the ship backward once

@@ -56,8 +56,7 @@ namespace TrollAsteroidsGame
             // canvas.
             cnv.Children.Add(m);
             m.AutoPlay = true;
-            Uri u = new Uri(url, UriKind.Absolute);
-            m.Source = u;
+            m.Source = new Uri(url, UriKind.Absolute);
             Tracks.Add(m);
         }
 
